@@ -20,6 +20,7 @@ public class GameOverStatus : MonoBehaviour {
 
     public void Menu()
     {
+        Time.timeScale = 1;
         Application.LoadLevel("MainMenu");
     }
 }
