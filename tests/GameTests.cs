@@ -70,6 +70,16 @@ public class GameTests
         }
     }
 
+    // The best score shows now, is off half a second later and on again after the next half.
+    static void AssertBlinks()
+    {
+        Assert.True(Shown("HighScore"));
+        Run("wait 0.5");
+        Assert.False(Shown("HighScore"));
+        Run("wait 0.5");
+        Assert.True(Shown("HighScore"));
+    }
+
     [Fact]
     public void MainMenuBlinksTheBestScore()
     {
@@ -78,10 +88,7 @@ public class GameTests
         Run("wait 0.2");
         Assert.True(Shown("Play") && Shown("MoreApp"));
         Assert.Equal("12", TextOf("HighScore"));
-        Run("wait 0.5");
-        Assert.False(Shown("HighScore"));
-        Run("wait 0.5");
-        Assert.True(Shown("HighScore"));
+        AssertBlinks();
     }
 
     [Fact]
@@ -322,11 +329,7 @@ public class GameTests
         Run("press Menu", "wait 0.2");
         Assert.Equal("MainMenu", Application.loadedLevelName);
         Assert.Equal(1, Time.timeScale);
-        Assert.True(Shown("HighScore"));
-        Run("wait 0.5");
-        Assert.False(Shown("HighScore"));
-        Run("wait 0.5");
-        Assert.True(Shown("HighScore"));
+        AssertBlinks();
     }
 
     [Fact]
