@@ -77,12 +77,12 @@ public class MainMenu : MonoBehaviour {
         }
         else
         {
-			for (int i = 0; i < menu_buttons.Length; i++)
+			for (int i = 0; i < menu_buttons.Length && !rate_us_dialogue.activeSelf; i++)
 			{
 				menu_buttons[i].SetActive(true);
 			}
             exit_dialogue.SetActive(false);
-            if (PlayerPrefs.GetInt("HighScore") > 0)
+            if (PlayerPrefs.GetInt("HighScore") > 0 && !rate_us_dialogue.activeSelf)
             {
                 high_score.SetActive(true);
                 check = true;

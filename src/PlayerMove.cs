@@ -93,7 +93,11 @@ public class PlayerMove : MonoBehaviour
 
 		// Jump force rises with speed bands; the last band is never reached, since speed stays
 		// under 20.02.
-		if (Input.GetKey(KeyCode.UpArrow) || up)
+		if (Input.GetKey(KeyCode.UpArrow))
+		{
+			Jump();
+		}
+		if (up)
 		{
             left_mark.SetActive(false);
             right_mark.SetActive(false);
@@ -117,7 +121,7 @@ public class PlayerMove : MonoBehaviour
                 Debug.Log(speed + "  4  ");
                 player_rigidbody.AddForce(0, 320, 0);
 			}
-            // up is a one-shot flag; holding the arrow key reapplies force every frame.
+            // up is a one-shot flag; the arrow key goes through Jump, so holding it jumps once a landing.
             up = false;
         }
 
@@ -145,7 +149,8 @@ public class PlayerMove : MonoBehaviour
             }
             
             
-            // Starts a new restore coroutine every frame the duck is active.
+            // Restarts the restore coroutine every frame the duck is active.
+            StopAllCoroutines();
             StartCoroutine(DownWait());
 
             

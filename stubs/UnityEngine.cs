@@ -102,7 +102,8 @@ namespace UnityEngine
             Engine.invokes.Add(new Engine.Repeat { owner = this, method = methodName, due = Time.time + time, rate = repeatRate });
         }
 
-        public void StartCoroutine(IEnumerator routine) => Engine.Step(new Engine.Routine { body = routine });
+        public void StartCoroutine(IEnumerator routine) => Engine.Step(new Engine.Routine { owner = this, body = routine });
+        public void StopAllCoroutines() => Engine.routines.RemoveAll(routine => routine.owner == this);
 
         /// <summary>Calls a message by name, private ones too; an exception is printed, as Unity logs it.</summary>
         internal object Call(string methodName, object value = null)
@@ -131,7 +132,7 @@ namespace UnityEngine
         static float fixedTime;
 
         internal class Repeat { public MonoBehaviour owner; public string method; public float due, rate; }
-        internal class Routine { public IEnumerator body; public float due; }
+        internal class Routine { public MonoBehaviour owner; public IEnumerator body; public float due; }
 
         /// <summary>Replaces every live object with the scene's, then wakes them.</summary>
         public static void Load(string scene)

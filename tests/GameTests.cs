@@ -211,7 +211,9 @@ public class GameTests
         Assert.False(Shown("LeftMark"));
         Run("hit Snow");
         Assert.True(Shown("LeftMark") && Shown("RightMark"));
-        Run("key UpArrow");
+        Input.keys.Add(KeyCode.UpArrow);
+        Run("wait 0.1");
+        Input.keys.Clear();
         Assert.Equal(500, Force);
         Run("hit Slider");
         Assert.False(Shown("LeftMark") || Shown("RightMark"));
