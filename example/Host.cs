@@ -132,7 +132,7 @@ public static class Host
 
         new GameObject("Snowball").AddComponent<SphereMovement>().sphere = new GameObject("Sphere");
         var swipe = Panel("SwipeText");
-        swipe.AddComponent<hjhjhjh>().swipe_position = swipe.AddComponent<Text>();
+        swipe.AddComponent<SwipeDisplay>().swipe_position = swipe.AddComponent<Text>();
     }
 
     /// <summary>Runs one command; every command but wait runs one frame after its input.</summary>

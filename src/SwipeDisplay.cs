@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// Swipe test that only prints the direction on swipe_position.
 /// </summary>
-public class hjhjhjh : MonoBehaviour {
+public class SwipeDisplay : MonoBehaviour {
 
     private Vector2 firstPressPos;
     private Vector2 secondPressPos;
