@@ -9,8 +9,7 @@ public class LoadingScene : MonoBehaviour {
     // Use this for initialization
     IEnumerator Start()
     {
-        AsyncOperation async = Application.LoadLevelAsync("SnowBoard");
-        yield return async;
+        yield return Application.LoadLevelAsync("SnowBoard");
         Debug.Log("Loading complete");
     }
 }

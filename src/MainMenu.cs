@@ -48,8 +48,7 @@ public class MainMenu : MonoBehaviour {
             {
                 high_score.SetActive(true);
                 check = true;
-                int temp = PlayerPrefs.GetInt("HighScore");
-                score.text = ""+temp;
+                score.text = "" + PlayerPrefs.GetInt("HighScore");
                 // Starts the one-second blink cycle.
                 my_time = 1;
             }
@@ -123,8 +122,7 @@ public class MainMenu : MonoBehaviour {
         {
             high_score.SetActive(true);
             check = true;
-            int temp = PlayerPrefs.GetInt("HighScore");
-            score.text = "" + temp;
+            score.text = "" + PlayerPrefs.GetInt("HighScore");
             my_time = 1;
         }
         // Stores 6 so GameFinish never raises the prompt again.
@@ -144,8 +142,7 @@ public class MainMenu : MonoBehaviour {
         {
             high_score.SetActive(true);
             check = true;
-            int temp = PlayerPrefs.GetInt("HighScore");
-            score.text = "" + temp;
+            score.text = "" + PlayerPrefs.GetInt("HighScore");
             my_time = 1;
         }
     }

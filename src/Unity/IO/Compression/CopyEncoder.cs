@@ -63,8 +63,7 @@ namespace Unity.IO.Compression
         {
             output.WriteUInt16(len);
             // NLEN is the one's complement of LEN, e.g. 5 gives 65530.
-            ushort complement = (ushort)~len;
-            output.WriteUInt16(complement);
+            output.WriteUInt16((ushort)~len);
         }
     }
 }
