@@ -43,13 +43,13 @@ public class PlayerMove : MonoBehaviour
     public AudioClip jump_clip;
     public AudioClip turn_clip;
 
-    int i;
+    int jump_count;
 	/// <summary>
 	/// Resets the static score because it lasts across scene loads.
 	/// </summary>
 	void Awake()
 	{
-        i = 0;
+        jump_count = 0;
         Score.player_socre = 0;
         this.transform.position = new Vector3(3.7f, -0.12f, -2.97f);
 	}
@@ -251,7 +251,7 @@ public class PlayerMove : MonoBehaviour
                     if (!jump)
                     {
                         jump = true;
-                        i++;
+                        jump_count++;
                         up = true;
                         audio_source.PlayOneShot(jump_clip);
                     }
@@ -331,7 +331,7 @@ public class PlayerMove : MonoBehaviour
         if (!jump)
         {
             jump = true;
-            i++;
+            jump_count++;
             up = true;
         }
     }
